@@ -196,7 +196,7 @@ public class Scene {
 			"shown: " + string.Join(", ", screens.Where(f => ((GameObject)f.GetValue(control)).activeSelf).Select(f => f.Name)),
 			$"car: gear {car.GearAuto}, throttle {car.throttle:0.00}, brake {car.brake}, steer {car.steer:0.00}, handbrake {car.handbrake}, nitro {car.UseNitro}, damage model {Array.FindIndex(damage.models, m => m.activeSelf) + 1}",
 			$"AI cars: {ai.Count}, engines on: {ai.Count(a => a.engine.enabled)}",
-			$"race camera: view {raceCam.view}, angle {raceCam.angle}, enabled {raceCam.enabled}, field of view {main.cam.fieldOfView}; time scale {Time.timeScale}",
+			$"race camera: view {raceCam.view}, angle {raceCam.GameCameraSettings.CameraAngle}, enabled {raceCam.enabled}, field of view {main.cam.fieldOfView}; time scale {Time.timeScale}",
 			"lap: " + finish.bestTimeTxt.text.Replace("\n", " "),
 			$"vibrations: {Handheld.vibrations}; ad anchor {control.advertAnchor.AnchorPoint}; banner {ads.bannerPosition}, shown {ads.bannerShown}; interstitials shown: {ads.interstitialsShown}");
 	}

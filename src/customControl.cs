@@ -189,6 +189,7 @@ public class customControl : MonoBehaviour {
 			initCountDown();
 			targetSteer = 0;
 			useNitro = 0;
+			myCar.UseNitro = false;
 			spawnSlot = 0;
 			resetGame = true;
 			break;
@@ -314,6 +315,7 @@ public class customControl : MonoBehaviour {
 			raceCam.GameCameraSettings.CameraAngle = 180;
 		}
 		else{
+			raceCam.GameCameraSettings.CameraAngle = 0;
 		}
 		
 		// Phases: above 2 nothing lit, at 2 red, at 1 yellow, at 0 green with engines on; the sign

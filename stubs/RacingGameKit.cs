@@ -5,19 +5,7 @@ using UnityEngine;
 namespace RacingGameKit {
 	public class Race_Camera : MonoBehaviour {
 		public CameraSettings GameCameraSettings = new CameraSettings();
-		/// <summary>
-		/// The angle shown this frame; a caller sets the setting on each frame that it wants another.
-		/// </summary>
-		public float angle;
 		public int view;
-		float startAngle;
-
-		void Start() { startAngle = GameCameraSettings.CameraAngle; }
-
-		void LateUpdate() {
-			angle = GameCameraSettings.CameraAngle;
-			GameCameraSettings.CameraAngle = startAngle;
-		}
 
 		public void ChangeCamera() { view++; }
 	}

@@ -126,9 +126,9 @@ public class GameTests {
 	[Fact]
 	public void mirrorLooksBackOnlyWhileHeld() {
 		run("down Mirror");
-		Assert.Equal(180, scene.raceCam.angle);
+		Assert.Equal(180, scene.raceCam.GameCameraSettings.CameraAngle);
 		run("up Mirror");
-		Assert.Equal(0, scene.raceCam.angle);
+		Assert.Equal(0, scene.raceCam.GameCameraSettings.CameraAngle);
 	}
 
 	[Fact]
@@ -145,7 +145,8 @@ public class GameTests {
 		car.transform.position = new Vector3(5, 0, 40);
 		car.rigidbody.velocity = new Vector3(0, 0, 20);
 		control.raceManager.RegisteredRacers.Add(before[0].gameObject);
-		run("tap FlipCar");
+		run("tap nos", "tap FlipCar");
+		Assert.False(car.UseNitro);
 		Assert.Equal(Vector3.zero, car.transform.position);
 		Assert.Equal(Vector3.zero, car.rigidbody.velocity);
 		Assert.Equal("N", car.GearAuto);
