@@ -18,29 +18,29 @@ public class finishHandler : MonoBehaviour {
 	/// Formats as MM:SS:hundredths; 75.456 gives 01:15:45. Zero or negative, including the -1
 	/// stored when there is no record, shows 00:00:00.
 	/// </summary>
-	string parseTime(float time){
+	string formatTime(float time){
 		if(time <= 0){
 			return "00:00:00";	
 		}
 		
 		int minutes = Mathf.FloorToInt(time/60);
 		int seconds = Mathf.FloorToInt(time - minutes*60);
-		int milis = Mathf.FloorToInt((time- minutes*60 - seconds)*100);
+		int hundredths = Mathf.FloorToInt((time- minutes*60 - seconds)*100);
 		
 		string minString = minutes.ToString();
 		string secString = seconds.ToString();
-		string milString = milis.ToString();
+		string hundredthString = hundredths.ToString();
 		
 		if(minutes < 10)
 			minString = "0"+minString;
 		if(seconds < 10)
 			secString = "0"+secString;
-		if(milis < 10)
-			milString = "0"+milString;
-		return minString + ":" + secString + ":" + milString;
+		if(hundredths < 10)
+			hundredthString = "0"+hundredthString;
+		return minString + ":" + secString + ":" + hundredthString;
 	}
 	void updateText(){
-		bestTimeTxt.text = "Best Lap\n"+ parseTime(bestTime) +"\nCurrent Lap\n"+parseTime(timeElapsed);
+		bestTimeTxt.text = "Best Lap\n"+ formatTime(bestTime) +"\nCurrent Lap\n"+formatTime(timeElapsed);
 	}
 	
 	void OnTriggerExit(Collider other) {
