@@ -8,7 +8,7 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
-/// The jobs of ../shared/JOBS.md, each through the scene that the start builds, with its commands.
+/// The game's jobs, each through the scene that the start builds, with its commands.
 /// </summary>
 public class GameTests {
 	Scene scene;

@@ -83,7 +83,7 @@ public delegate void PurchaseFailedHandler( AVInAppID id );
 
 public delegate void YesNoDialogFunction(bool yes);
 
-//Deligate functions
+//Delegate functions
 
 public delegate void InAppBoughtFunction();
 public delegate void Interaction();
